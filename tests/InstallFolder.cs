@@ -6,6 +6,7 @@ using System.IO;
 class InstallFolder
 {
     public readonly string Dir = Directory.CreateTempSubdirectory().FullName;
+    public readonly string Home = Directory.CreateTempSubdirectory().FullName;
     private readonly string program;
 
     public InstallFolder(string program)
@@ -23,12 +24,11 @@ class InstallFolder
 
     public string PathOf(string name) => Path.Combine(Dir, name);
 
-    // Runs the program as the store's setup or the store does: `dotnet <program>.dll <args>` in this folder.
-    public int Run(string args = "", string home = null)
+    // Runs the program as the store's setup or the store does: `dotnet <program>.dll <args>` in this folder, with HOME at Home.
+    public int Run(string args = "")
     {
         var info = new ProcessStartInfo("dotnet", program + ".dll " + args) { WorkingDirectory = Dir };
-        if (home != null)
-            info.Environment["HOME"] = home;
+        info.Environment["HOME"] = Home;
         using Process process = Process.Start(info);
         process.WaitForExit();
         return process.ExitCode;
