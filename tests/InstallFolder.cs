@@ -2,10 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
-// A temporary install folder of the store: a copy of one program and of stubs/jre.
+// A temporary install folder of the store: a copy of one program and of stubs/jre. Its path has a space in it, as "Program Files" does.
 class InstallFolder
 {
-    public readonly string Dir = Directory.CreateTempSubdirectory().FullName;
+    public readonly string Dir = Directory.CreateTempSubdirectory("taldevex store ").FullName;
     public readonly string Home = Directory.CreateTempSubdirectory().FullName;
     private readonly string program;
 

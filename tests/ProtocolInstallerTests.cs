@@ -12,6 +12,9 @@ public class ProtocolInstallerTests
         mhst = Path.Combine(store.Home, ".registry/HKEY_CLASSES_ROOT/mhst");
     }
 
+    private string Command => File.ReadAllText(Path.Combine(mhst, "shell/open/command/@"));
+    private string StoreCommand => $"\"{store.Dir}/jre/bin/javaw.exe\" -jar \"{store.Dir}/taldevexstore.jar\" /url:%1";
+
     [Fact]
     public void InstallRegistersMhstToOpenTheStore()
     {
@@ -19,8 +22,18 @@ public class ProtocolInstallerTests
 
         Assert.Equal("URL: mhst Protocol", File.ReadAllText(Path.Combine(mhst, "@")));
         Assert.Equal("", File.ReadAllText(Path.Combine(mhst, "URL Protocol")));
-        Assert.Equal($"\"{store.Dir}/jre/bin/javaw.exe\" -jar \"{store.Dir}/taldevexstore.jar\" /url:%1",
-            File.ReadAllText(Path.Combine(mhst, "shell/open/command/@")));
+        Assert.Equal(StoreCommand, Command);
+    }
+
+    [Fact]
+    public void ReinstallAfterTheStoreMovedPointsMhstAtItsNewFolder()
+    {
+        Directory.CreateDirectory(Path.Combine(mhst, "shell/open/command"));
+        File.WriteAllText(Path.Combine(mhst, "shell/open/command/@"), "\"/old/jre/bin/javaw.exe\" -jar \"/old/taldevexstore.jar\" /url:%1");
+
+        Assert.Equal(0, store.Run("/install"));
+
+        Assert.Equal(StoreCommand, Command);
     }
 
     [Theory]

@@ -13,7 +13,7 @@ namespace ConsoleApplication1
         private static String startupdir()
         {
             String pathtocode = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-            String actualPath = new Uri(pathtocode).AbsolutePath;
+            String actualPath = new Uri(pathtocode).LocalPath;
             String serperator = "" + Path.DirectorySeparatorChar;
             String replacedpath = actualPath.Replace("/", serperator);
             return Path.GetDirectoryName(replacedpath);

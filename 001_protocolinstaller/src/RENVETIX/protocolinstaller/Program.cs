@@ -25,7 +25,7 @@ namespace protocolinstaller {
         private static string startupdir()
         {
             string codeBase = Assembly.GetExecutingAssembly().CodeBase;
-            string filePath = new Uri(codeBase).AbsolutePath;
+            string filePath = new Uri(codeBase).LocalPath;
             string s = filePath.Replace("/", Path.DirectorySeparatorChar.ToString());
             return Path.GetDirectoryName(s);
         }
@@ -100,9 +100,9 @@ namespace protocolinstaller {
 	                Key = Registry.ClassesRoot.CreateSubKey(UrlProtocol);
 		            Key.SetValue("", "URL: " + UrlProtocol + " Protocol");
 		            Key.SetValue("URL Protocol", "");
-		            Key = Key.CreateSubKey(@"shell\open\command");
-		            Key.SetValue("", "\"" + jredir + Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar + "javaw.exe" + "\" -jar \"" + jarfile + "\" /url:%1");
 	            }
+	            Key = Key.CreateSubKey(@"shell\open\command");
+	            Key.SetValue("", "\"" + jredir + Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar + "javaw.exe" + "\" -jar \"" + jarfile + "\" /url:%1");
 
 
             if (Key != null)
